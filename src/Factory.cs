@@ -200,7 +200,7 @@ namespace Zenrolor.Maths
         {
             string currentPath = this.GetType().Assembly.Location;
             
-            var mathdir = new DirectoryInfo($"{new FileInfo(currentPath).Directory}\\Data\\DeviceConfig\\Zenrolor.Maths\\");
+            var mathdir = new DirectoryInfo(Path.Combine(new FileInfo(currentPath).DirectoryName, "Data", "DeviceConfig", "Zenrolor.Maths"));
             var fis = mathdir.GetFiles();
             foreach(var fi in fis)
             {
