@@ -100,19 +100,19 @@ namespace Zenrolor.Maths
                     val = temp.Substring(0, temp.IndexOf(">") + 1).Trim();
                     temp = temp.Substring(temp.IndexOf(">") + 1).Trim();
                 }
-                else if (temp.IndexOf(",") > 0)
+                else if (temp.IndexOf(",") >= 0)
                 {
                     val = temp.Substring(0, temp.IndexOf(",")).Trim();
                     temp = temp.Substring(temp.IndexOf(",") + 1).Trim();
                 }
                 else
                 {
-                    // This is the last item, so stray ")" and "," are dropped from it.
+                    // No comma is left, so this is the last item; a stray ")" is dropped from it.
                     val = temp.Replace(")", "").Replace(",", "");
                     temp = string.Empty;
                 }
-                // A leading comma leaves temp unchanged. This step takes the rest as one value so
-                // the loop still ends.
+                // An unclosed group such as "{a,b" leaves temp unchanged. This step takes the rest
+                // as one value so the loop still ends.
                 if (val.Length == 0 && temp == before)
                 {
                     val = temp.Trim();

@@ -17,6 +17,8 @@ namespace Zenrolor.Maths.Tests
             Assert.Equal("Scale", factory.GetMethodName("Scale(2, {a,b})"));
             Assert.Equal("2,{a,b}", factory.GetMethodParameter("Scale(2, {a,b})"));
             Assert.Equal(new[] { "2", "{a,b}" }, factory.GetParameters("2,{a,b}"));
+            Assert.Equal(new[] { "2", "{a,b}", "3", "4" }, factory.GetParameters(factory.GetMethodParameter("Scale(2,{a,b},3,4)")));
+            Assert.Equal(new[] { "{a,b" }, factory.GetParameters("{a,b"));
             Assert.Equal("Scale", factory.GetMethodName("Scale"));
             Assert.Equal(string.Empty, factory.GetMethodParameter("Scale"));
         }
