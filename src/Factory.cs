@@ -14,15 +14,18 @@ namespace Zenrolor.Maths
     public class Factory
     {
         private static Factory _this;
+        private static readonly object _lock = new object();
         public static Factory Instance
         {
             get
             {
-                // The null check has no lock, so two threads on first access could each build a
-                // Factory and load the plug-ins twice.
-                if(_this == null)
+                // The lock keeps two threads on first access from each building a Factory.
+                lock(_lock)
                 {
-                    _this = new Factory();
+                    if(_this == null)
+                    {
+                        _this = new Factory();
+                    }
                 }
                 return _this;
             }
@@ -187,7 +190,7 @@ namespace Zenrolor.Maths
             foreach(var tp in types)
             {
                 var inter = tp.GetInterface(typeof(IMath).FullName);
-                if(inter != null)
+                if(inter != null && !tp.IsAbstract && !tp.ContainsGenericParameters)
                 {
                     var m = Activator.CreateInstance(tp) as IMath;
                     // Add throws when two plug-ins share a Name. That throw is logged, and the
