@@ -13,7 +13,7 @@ namespace Zenrolor.Maths
     /// </summary>
     public class Factory
     {
-        private static Factory _this;
+        private static Factory _instance;
         private static readonly object _lock = new object();
         public static Factory Instance
         {
@@ -22,12 +22,12 @@ namespace Zenrolor.Maths
                 // The lock keeps two threads on first access from each building a Factory.
                 lock(_lock)
                 {
-                    if(_this == null)
+                    if(_instance == null)
                     {
-                        _this = new Factory();
+                        _instance = new Factory();
                     }
                 }
-                return _this;
+                return _instance;
             }
         }
 
@@ -181,12 +181,12 @@ namespace Zenrolor.Maths
                 return;
             }
 
-            var obj = Assembly.LoadFile(fi.FullName);
-            if(obj == null)
+            var assembly = Assembly.LoadFile(fi.FullName);
+            if(assembly == null)
             {
                 return;
             }
-            var types = obj.GetTypes();
+            var types = assembly.GetTypes();
             foreach(var tp in types)
             {
                 var inter = tp.GetInterface(typeof(IMath).FullName);
